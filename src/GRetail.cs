@@ -689,7 +689,7 @@ namespace GearsRetail
             {
                 Msg = Msg + "Parameter Factor must be 1 or -1 " + System.Environment.NewLine;
             }
-            if (Convert.IsDBNull(refdtp))
+            if (string.IsNullOrEmpty(refdtp))
             {
                 Msg = Msg + "Reference Date must have a value!" + System.Environment.NewLine;
             }
@@ -1278,13 +1278,17 @@ namespace GearsRetail
             {
                 Msg = OutletSalesEncoding_Validate(gp);
             }
-            _Sql = "EXECUTE sp_submit_OutletSalesEncodingInitial '" + SqlQuote(gp._DocNo) + "','" + SqlQuote(gp._UserId) + "',"
-                + "'" + gp._Factor + "','" + SqlQuote(gp._TransType) + "'";
-            DataTable _table = Gears.RetriveData3(_Sql, gp._Connection);
-            if (_table.Rows.Count > 1)
+
+            if (string.IsNullOrEmpty(Msg))
             {
-                foreach (DataRow _row in _table.Rows)
-                    Msg = Msg + _row["Msg"].ToString() + System.Environment.NewLine;
+                _Sql = "EXECUTE sp_submit_OutletSalesEncodingInitial '" + SqlQuote(gp._DocNo) + "','" + SqlQuote(gp._UserId) + "',"
+                    + "'" + gp._Factor + "','" + SqlQuote(gp._TransType) + "'";
+                DataTable _table = Gears.RetriveData3(_Sql, gp._Connection);
+                if (_table.Rows.Count > 1)
+                {
+                    foreach (DataRow _row in _table.Rows)
+                        Msg = Msg + _row["Msg"].ToString() + System.Environment.NewLine;
+                }
             }
 
             return Msg;
@@ -2249,7 +2253,8 @@ namespace GearsRetail
         /// <summary>
         /// Sends every row of CP for one document to sp_ImportGrid_Excel in a single call. It
         /// returns the messages the procedure reports, each on its own line and prefixed with the
-        /// document number. An empty string means nothing was reported. Unlike the other members,
+        /// document number, or the messages of its own checks when those stop it before the call.
+        /// An empty string means nothing was reported. Unlike the other members,
         /// this is an instance method. It opens its own connection from ConnectionString() and does
         /// not use a GearsParameter connection.
         /// </summary>
@@ -2354,7 +2359,7 @@ namespace GearsRetail
                 }
 
             }
-            return DocErrornumber;
+            return string.IsNullOrEmpty(Msg) ? DocErrornumber : Msg;
         }
 
         /// <summary>
