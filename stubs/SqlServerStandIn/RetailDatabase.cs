@@ -52,7 +52,7 @@ namespace SqlServerStandIn
         private static readonly string[] _validate = { "@DocNo", "@TransType" };
         private static readonly string[] _submit = { "@DocNo", "@UserId", "@Factor", "@TransType" };
 
-        private readonly Dictionary<string, string[]> _procedures = new Dictionary<string, string[]>(StringComparer.OrdinalIgnoreCase);
+        public readonly Dictionary<string, string[]> Procedures = new Dictionary<string, string[]>(StringComparer.OrdinalIgnoreCase);
 
         public readonly Dictionary<string, Document> Documents = new Dictionary<string, Document>();
 
@@ -64,7 +64,7 @@ namespace SqlServerStandIn
                 "BatchAllocationOIS", "ManualAllocationOIS", "ChargeReceiptPO", "StockRequisition", "FloatingInv",
                 "StockTransferRequest", "GenerateSI", "StoreTransfers", "StoreTransfer", "InTransit" })
             {
-                _procedures["sp_validate_" + _name] = _validate;
+                Procedures["sp_validate_" + _name] = _validate;
             }
             foreach (string _name in new[] { "sp_submit_SPIMS", "sp_submit_CompetitorsData", "sp_submit_PulloutSlip",
                 "sp_submit_StoreActivity", "sp_submit_StoreContract", "sp_submit_ChangeSRP", "sp_submit_OutletSalesEncoding",
@@ -73,15 +73,15 @@ namespace SqlServerStandIn
                 "sp_submit_StockTransferRequest", "sp_submit_OutletPhysicalCount", "sp_submit_OutletOtherAdjustment",
                 "sp_submit_StoreTransfers", "sp_submit_InTransit", "sp_SubmitSpecialSales", "sp_EndOfContract" })
             {
-                _procedures[_name] = _submit;
+                Procedures[_name] = _submit;
             }
-            _procedures["sp_submit_StoreTransfer"] = new[] { "@DocNo", "@UserId", "@Factor" };
-            _procedures["sp_Approved"] = new[] { "@DocNo", "@UserId", "@TransType", "@Factor" };
-            _procedures["sp_SubmitSales"] = new[] { "@DocNo", "@UserId" };
-            _procedures["sp_RehirePromoPersonnel"] = new[] { "@DocNo", "@UserId", "@Factor", "@TransType", "@RefDate" };
-            _procedures["sp_POSCPOA"] = new[] { "@DocNo", "@UserId", "@Factor", "@TransType", "@RefDoc" };
-            _procedures["sp_Generate_AutoMultiDRSI"] = new[] { "@DocNo", "@Approver", "@Umid" };
-            _procedures["sp_ImportGrid_Excel"] = new[] { "@Docnumber", "@TransType", "@tvpConversion" };
+            Procedures["sp_submit_StoreTransfer"] = new[] { "@DocNo", "@UserId", "@Factor" };
+            Procedures["sp_Approved"] = new[] { "@DocNo", "@UserId", "@TransType", "@Factor" };
+            Procedures["sp_SubmitSales"] = new[] { "@DocNo", "@UserId" };
+            Procedures["sp_RehirePromoPersonnel"] = new[] { "@DocNo", "@UserId", "@Factor", "@TransType", "@RefDate" };
+            Procedures["sp_POSCPOA"] = new[] { "@DocNo", "@UserId", "@Factor", "@TransType", "@RefDoc" };
+            Procedures["sp_Generate_AutoMultiDRSI"] = new[] { "@DocNo", "@Approver", "@Umid" };
+            Procedures["sp_ImportGrid_Excel"] = new[] { "@Docnumber", "@TransType", "@tvpConversion" };
         }
 
         /// <summary>
@@ -89,7 +89,7 @@ namespace SqlServerStandIn
         /// </summary>
         public List<string> Call(string procedure, List<object> args)
         {
-            if (!_procedures.TryGetValue(procedure, out string[] _names))
+            if (!Procedures.TryGetValue(procedure, out string[] _names))
             {
                 throw new SqlServerError(2812, "Could not find stored procedure '" + procedure + "'.");
             }
