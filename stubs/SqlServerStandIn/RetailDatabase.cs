@@ -146,7 +146,15 @@ namespace SqlServerStandIn
             }
             _doc.TransType = transType;
             _doc.Lines = table.Rows;
-            return _doc.Lines.Select((line, i) => string.IsNullOrEmpty(line[0]) ? "Line " + (i + 1) + ": the first column is empty." : "").ToList();
+            return _doc.Lines.Select(LineMessage).ToList();
+        }
+
+        /// <summary>
+        /// Empty when the line's first column is filled, else a message naming the line number.
+        /// </summary>
+        private static string LineMessage(string[] line, int index)
+        {
+            return string.IsNullOrEmpty(line[0]) ? "Line " + (index + 1) + ": the first column is empty." : "";
         }
 
         /// <summary>
@@ -159,13 +167,7 @@ namespace SqlServerStandIn
             Document _doc = Find(docNo, transType, _problems);
             if (_doc != null)
             {
-                for (int i = 0; i < _doc.Lines.Count; i++)
-                {
-                    if (string.IsNullOrEmpty(_doc.Lines[i][0]))
-                    {
-                        _problems.Add("Line " + (i + 1) + ": the first column is empty.");
-                    }
-                }
+                _problems.AddRange(_doc.Lines.Select(LineMessage).Where(m => m != ""));
             }
             return Report(docNo, procedure, _problems);
         }

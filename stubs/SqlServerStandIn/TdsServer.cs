@@ -239,7 +239,7 @@ namespace SqlServerStandIn
                 w.Write((ushort)e.Message.Length);
                 w.Write(Encoding.Unicode.GetBytes(e.Message));
                 WriteBVarchar(w, _server);
-                WriteBVarchar(w, _procedure.Length > 255 ? "" : _procedure);
+                WriteBVarchar(w, _procedure);
                 w.Write(1);
                 WriteDone(w, _done, 0x02, 0);
             }
@@ -343,12 +343,7 @@ namespace SqlServerStandIn
         /// </summary>
         private static string ParseRpc(BinaryReader r, List<object> args)
         {
-            int _nameLength = r.ReadUInt16();
-            if (_nameLength == 0xFFFF)
-            {
-                throw new SqlServerError(2812, "Could not find stored procedure '" + r.ReadUInt16() + "'.");
-            }
-            string _procedure = Encoding.Unicode.GetString(r.ReadBytes(_nameLength * 2));
+            string _procedure = Encoding.Unicode.GetString(r.ReadBytes(r.ReadUInt16() * 2));
             r.ReadUInt16();
             while (r.BaseStream.Position < r.BaseStream.Length)
             {
