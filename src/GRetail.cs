@@ -2282,15 +2282,14 @@ namespace GearsRetail
                 // parameter columns are matched by position, so the number of columns sent has to
                 // equal the number the table type declares. Example: a sheet read with 12 columns
                 // gets 88 more, and one read with 100 gets none.
-                int origColumnLenght = CP.Columns.Count;
-                int maxColumnLenght = 100 - origColumnLenght;
-                int indx = origColumnLenght + 1;
+                int origColumnCount = CP.Columns.Count;
+                int addColumnCount = 100 - origColumnCount;
 
                 // A table that already has more than 100 columns gives a negative count, and the
                 // loop below then adds nothing.
-                if (maxColumnLenght != 0)
+                if (addColumnCount != 0)
                 {
-                    for (int n = 0; n < maxColumnLenght; n++)
+                    for (int n = 0; n < addColumnCount; n++)
                     {
                         // A column added with no arguments is a string column with a generated
                         // name. Each existing row gets an empty string in the new cell, not
